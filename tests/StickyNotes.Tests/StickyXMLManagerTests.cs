@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace StickyNotes.Tests
@@ -29,6 +30,10 @@ namespace StickyNotes.Tests
                 Assert.Equal(_saved.Translucent, _loaded[i].Translucent);
                 Assert.Equal(_saved.Location, _loaded[i].Location);
                 Assert.Equal(_saved.Size, _loaded[i].Size);
+            }
+            foreach (StickyNoteForm _note in _loaded.Concat(new[] { _first, _second }))
+            {
+                _note.Dispose();
             }
         }
 

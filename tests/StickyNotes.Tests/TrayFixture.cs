@@ -12,9 +12,10 @@ namespace StickyNotes.Tests
 {
     /// <summary>
     /// Starts the tray program once, as Program.Main does, with one note saved in the working
-    /// folder beforehand. StickyManager is a single instance, so every test shares it.
+    /// folder beforehand, and ends it after the last test. StickyManager is a single instance, so
+    /// every test shares it.
     /// </summary>
-    public class TrayFixture
+    public class TrayFixture : IDisposable
     {
         public readonly StickyNoteForm Restored;
         public readonly string[] TrayTextsAfterInit;
@@ -24,10 +25,16 @@ namespace StickyNotes.Tests
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             StickyNoteForm _saved = new StickyNoteForm { Message = "Saved note", BackColor = Color.LightBlue, Pinned = true, Location = new Point(40, 50) };
             new StickyXMLManager().SaveNotesToXML(new List<StickyNoteForm> { _saved });
+            _saved.Dispose();
 
             StickyManager.Instance.Init();
             Restored = OpenNotes().Single();
             TrayTextsAfterInit = TrayMenu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+        }
+
+        public void Dispose()
+        {
+            StickyManager.Instance.Exit();
         }
 
         public static ToolStrip TrayMenu
