@@ -29,12 +29,14 @@ namespace StickyNotes
             {
                 filePaths = Directory.GetFiles(path);
 
-                // Files ending in "xyz" hold XamlPackage content, so they are skipped here. Any
-                // exception ends the loop. Notes already opened stay open, and hasSetup decides
-                // whether a blank note is added.
+                // Files ending in "xyz" hold XamlPackage content, so they are skipped here, and so
+                // is a settings file that DeSerializeObject could not read (null). Any exception
+                // ends the loop. Notes already opened stay open, and hasSetup decides whether a
+                // blank note is added.
                 foreach (WindowArgs x in filePaths.Where((x) => { return !x.EndsWith("xyz"); })
                     .Select(DeSerializeObject<WindowArgs>))
                 {
+                    if (x == null) continue;
                     MainWindow mw = new MainWindow(x);
                     windows.Add(x.Id, mw);
                     windows[x.Id].Show();

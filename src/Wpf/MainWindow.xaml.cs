@@ -64,9 +64,8 @@ namespace StickyNotes
                 TextRange t = new TextRange(RTFBox.Document.ContentStart, RTFBox.Document.ContentEnd);
                 // FileMode.Open throws if the content file is missing. During startup this lands
                 // in AppStart's catch.
-                FileStream fileStream = new FileStream(App.path + _args.Id + "xyz", FileMode.Open);
-                t.Load(fileStream, DataFormats.XamlPackage);
-                fileStream.Close();
+                using (FileStream fileStream = new FileStream(App.path + _args.Id + "xyz", FileMode.Open))
+                    t.Load(fileStream, DataFormats.XamlPackage);
             }
             else
             {
@@ -167,7 +166,8 @@ namespace StickyNotes
         {
             // The new note goes 10 pixels to the right if that spot lies within the virtual screen
             // width. For example, with Left 1700 and Width 180, X is 1890, which is under 1920.
-            // Otherwise X is Left minus 10 and Y stays 0.
+            // Otherwise it goes 10 pixels to the left: New makes it 180 wide, so X is Left minus
+            // 190. Either way Y is this note's Top.
             if (SystemParameters.VirtualScreenWidth - (this.Left + this.Width + 10) > 0)
             {
                 Point p = new Point() { X = this.Left + this.Width + 10, Y = this.Top };
@@ -175,7 +175,7 @@ namespace StickyNotes
             }
             else
             {
-                Point p = new Point() { X = this.Left - 10 };
+                Point p = new Point() { X = this.Left - 10 - 180, Y = this.Top };
                 ((App)App.Current).New(p, StickyColor);
             }
         }
