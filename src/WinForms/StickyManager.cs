@@ -19,7 +19,7 @@ namespace StickyNotes
         private ToolStripMenuItem menuItemExit = new ToolStripMenuItem("Exit");
         private ToolStripMenuItem menuItemNewSticky = new ToolStripMenuItem("Create Sticky Note");
         private ToolStripMenuItem menuItemAbout = new ToolStripMenuItem("About");
-        private ToolStripSeparator menuSeperator = new ToolStripSeparator();
+        private ToolStripSeparator menuSeparator = new ToolStripSeparator();
         private Timer saveTimer = new Timer();
  
 
@@ -79,8 +79,7 @@ namespace StickyNotes
             stickyMenu.Items.Add(new ToolStripSeparator());
             stickyMenu.Items.Add(menuItemExit);
 
-            Icon appIcon = new Icon("icon.ico");
-            stickyIcon.Icon = appIcon;
+            stickyIcon.Icon = new Icon("icon.ico");
             stickyIcon.Text = "Sticky Notes";
             stickyIcon.ContextMenuStrip = stickyMenu;
             stickyIcon.Visible = true;
@@ -88,10 +87,9 @@ namespace StickyNotes
 
         private void RestoreStickyNotes()
         {
-            StickyXMLManager _notesManager = new StickyXMLManager();
             // Replaces the list with the notes loaded from XML, so restored forms are the ones
             // tracked and saved.
-            notes = _notesManager.LoadNotesFromXML();
+            notes = new StickyXMLManager().LoadNotesFromXML();
 
             if (notes.Count > 0)
             {
@@ -119,30 +117,28 @@ namespace StickyNotes
 
         private void saveTimer_Tick(object sender, EventArgs e)
         {
-            StickyXMLManager _notesManager = new StickyXMLManager();
-            _notesManager.SaveNotesToXML(notes);
+            new StickyXMLManager().SaveNotesToXML(notes);
         }
 
         private void menuItemAbout_Click(object sender, EventArgs e)
         {
-            AboutStickyNotes _about = new AboutStickyNotes();
-            _about.Show();
+            new AboutStickyNotes().Show();
         }
 
         /// <summary>
         /// The fixed menu has four items: Create, About, a separator and Exit. Note entries sit
-        /// above them, and menuSeperator divides the notes from the fixed items.
+        /// above them, and menuSeparator divides the notes from the fixed items.
         /// </summary>
         private void stickyMenu_ItemHandler(object sender, ToolStripItemEventArgs e)
         {
 
-            if (stickyMenu.Items.Contains(menuSeperator))
+            if (stickyMenu.Items.Contains(menuSeparator))
             {
-                // Five items including menuSeperator means no note entries remain, so the divider
+                // Five items including menuSeparator means no note entries remain, so the divider
                 // is dropped.
                 if (stickyMenu.Items.Count == 5)
                 {
-                    stickyMenu.Items.Remove(menuSeperator);
+                    stickyMenu.Items.Remove(menuSeparator);
                 }
             }
             else
@@ -152,8 +148,7 @@ namespace StickyNotes
                     // With one note entry the count is 5, and index 5 - 4 = 1 places the separator
                     // just below the notes. Inserting or removing here fires this handler again,
                     // but the new count does not meet either condition.
-                    int _index = stickyMenu.Items.Count - 4;
-                    stickyMenu.Items.Insert(_index, menuSeperator);
+                    stickyMenu.Items.Insert(stickyMenu.Items.Count - 4, menuSeparator);
                 }
             }
 
@@ -171,10 +166,9 @@ namespace StickyNotes
 
         private void menuItemExit_Click(object sender, EventArgs e)
         {
-            StickyXMLManager _notesManager = new StickyXMLManager();
             // Saves before the application exits, so changes made since the last timer tick are
             // kept.
-            _notesManager.SaveNotesToXML(notes);
+            new StickyXMLManager().SaveNotesToXML(notes);
             Application.Exit();
         }
     }
