@@ -79,7 +79,7 @@ namespace StickyNotes
                     stream.Close();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("Error1");
             }
@@ -96,19 +96,14 @@ namespace StickyNotes
 
             try
             {                
-                string xmlString = string.Empty;
                 XmlDocument xmlDocument = new XmlDocument();
                 // With no resolver, and DTDs prohibited below, no external entity or DTD is
                 // fetched while reading.
                 xmlDocument.XmlResolver = null;
                 xmlDocument.Load(fileName);
-                string xmlString2 = xmlDocument.OuterXml;
-
-                using (StringReader read = new StringReader(xmlString2))
+                using (StringReader read = new StringReader(xmlDocument.OuterXml))
                 {
-                    Type outType = typeof(T);
-
-                    XmlSerializer serializer = new XmlSerializer(outType);
+                    XmlSerializer serializer = new XmlSerializer(typeof(T));
                     using (XmlReader reader = new XmlTextReader(read) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })
                     {
                         objectOut = (T)serializer.Deserialize(reader);
@@ -118,7 +113,7 @@ namespace StickyNotes
                     read.Close();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("Error");
             }

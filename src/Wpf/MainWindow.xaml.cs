@@ -112,7 +112,7 @@ namespace StickyNotes
                 // Shrinking stops once the size is 5 or less; from 12 the steps are 11, 10 and so
                 // on down to 5.
                 if (RTFBox.FontSize > 5)
-                    RTFBox.FontSize += -1;
+                    RTFBox.FontSize -= 1;
             }
             else
                 RTFBox.FontSize += 1;
@@ -252,12 +252,12 @@ namespace StickyNotes
             MenuItem copyItem = new MenuItem { Header = "Copy" };
             MenuItem pasteItem = new MenuItem { Header = "Paste" };
             MenuItem selectAllItem = new MenuItem { Header = "Select All" };
-            MenuItem TopMItem = new MenuItem { Header = "On Top", IsCheckable = true };
+            MenuItem onTopItem = new MenuItem { Header = "On Top", IsCheckable = true };
 
             // MenuItem.IsChecked binds two-way by default, so ticking the item switches this
             // window's Topmost.
             Binding binding = new Binding("Topmost") { Source = this };
-            TopMItem.SetBinding(MenuItem.IsCheckedProperty, binding);
+            onTopItem.SetBinding(MenuItem.IsCheckedProperty, binding);
 
             MenuItem blueItem = new MenuItem { Header = "Blue" };
             MenuItem yellowItem = new MenuItem { Header = "Yellow" };
@@ -299,7 +299,7 @@ namespace StickyNotes
             contextMenu.Items.Add(new Separator());
             contextMenu.Items.Add(selectAllItem);
             contextMenu.Items.Add(new Separator());
-            contextMenu.Items.Add(TopMItem);
+            contextMenu.Items.Add(onTopItem);
             contextMenu.Items.Add(new Separator());
             contextMenu.Items.Add(blueItem);
             contextMenu.Items.Add(greenItem);
